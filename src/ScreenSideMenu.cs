@@ -97,6 +97,11 @@ public class ScreenSideMenu : MonoBehaviour
 			NGUIExtension.FadeIn(btnUnlock.GetComponent<UIWidget>(), 0.3f);
 		}
 	}
+
+	// The store event passes only the result; this form lets UnlockComplete subscribe to it.
+	void UnlockComplete(bool success) {
+		UnlockComplete(success, false);
+	}
 	
 	
 	/// <summary>
