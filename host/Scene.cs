@@ -225,6 +225,8 @@ public static class Scene
 		complete.bgScore = Sprite("bgScore", t);
 		complete.grid = Add<UIGrid>("grid", t);
 		Transform grid = complete.grid.transform;
+		// Up to four buttons in a row, 200 px apart, centred.
+		grid.localPosition = new Vector3(-300f, -300f, 0f);
 		complete.btnRestart = Sprite("btnRestart", grid);
 		complete.btnMaster = Sprite("btnMaster", grid);
 		complete.btnRate = Sprite("btnRate", grid);
