@@ -23,7 +23,8 @@ public class GameBootState : GameBaseState
 
     public override IState Transition()
     {
-        if (GameSettings.Instance.GameReplay) {
+        // Debug mode never showed the home screen (it is inactive), so there is nothing to hide.
+        if (GameSettings.Instance.GameReplay || GameSettings.Instance.IsDebugMode) {
             return new GameLevelBeginState(logic);
         }
 

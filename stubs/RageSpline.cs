@@ -11,21 +11,10 @@ public class RageCurve
 {
 	public Vector3[] points;
 
-	// The local point at fraction t (clamped to 0..1) of the polyline's length.
+	// The local point at fraction t (clamped to 0..1) of the polyline's length, measured as
+	// iTween measures a path.
 	public Vector3 GetPoint(float t)
 	{
-		float total = 0f;
-		for (int i = 1; i < points.Length; i++)
-			total += Vector3.Distance(points[i - 1], points[i]);
-
-		float left = Mathf.Clamp01(t) * total;
-		for (int i = 1; i < points.Length; i++)
-		{
-			float segment = Vector3.Distance(points[i - 1], points[i]);
-			if (segment > 0f && left <= segment)
-				return Vector3.Lerp(points[i - 1], points[i], left / segment);
-			left -= segment;
-		}
-		return points[points.Length - 1];
+		return iTween.PointOnPath(points, t);
 	}
 }

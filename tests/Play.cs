@@ -10,7 +10,10 @@ using Xunit;
 
 static class Play
 {
-	/// <summary>A fresh engine and fresh game singletons, then the host's start.</summary>
+	/// <summary>
+	/// A fresh engine and fresh game singletons, then the host's start; setup may set GameLogic's
+	/// fields in the scene before it wakes, as the editor would.
+	/// </summary>
 	public static void Start(int seed = 1, Action<GameLogic> setup = null)
 	{
 		ResourcePool.Destroy();
@@ -21,6 +24,11 @@ static class Play
 					field.SetValue(null, null);
 		UnityEngine.Random.InitState(seed);
 		GameHost.Start();
+		if (setup != null)
+		{
+			Engine.LoadScene(() => { Scene.Build(); setup(GameObject.Find("GameLogic").GetComponent<GameLogic>()); });
+			Run("wait 0.016");
+		}
 	}
 
 	public static void Run(params string[] commands)
@@ -47,10 +55,17 @@ static class Play
 		return condition();
 	}
 
+	/// <summary>Waits on the home screen until it takes clicks.</summary>
+	public static ScreenHome AtHome()
+	{
+		Assert.True(Until(() => State == "GameBootState" && Find<ScreenHome>() != null && !Find<ScreenHome>().InTransition(), 15f), "no home screen");
+		return Find<ScreenHome>();
+	}
+
 	/// <summary>From the home screen to play.</summary>
 	public static void StartLevel()
 	{
-		Assert.True(Until(() => State == "GameBootState" && Find<ScreenHome>() != null && !Find<ScreenHome>().InTransition(), 15f));
+		AtHome();
 		Run("click ScreenHome.ClickStart");
 		Assert.True(Until(() => State == "GamePlayState"), "level did not start");
 	}
@@ -73,6 +88,28 @@ static class Play
 				return true;
 		}
 		return false;
+	}
+
+	/// <summary>Taps when the active rocket is ready, with no cluster near it or its line ahead.</summary>
+	public static void Miss()
+	{
+		Assert.True(Until(() =>
+		{
+			Rocket rocket = Logic.activeRocket as Rocket;
+			if (rocket == null || rocket.isReleased || !rocket.isInteractionEnabled || !rocket.GetComponent<Renderer>().isVisible)
+				return false;
+			Vector3 p = rocket.transform.position, dir = -rocket.transform.right;
+			foreach (Cluster cluster in Logic.clusterList)
+			{
+				Vector3 to = cluster.transform.position - p;
+				to.z = 0f;
+				float ahead = Vector3.Dot(to, dir);
+				if (cluster && !cluster.isFinished && (ahead > 0f ? (to - dir * ahead).magnitude : to.magnitude) < 0.12f)
+					return false;
+			}
+			return true;
+		}), "no clear shot to miss with");
+		Run("tap");
 	}
 
 	/// <summary>Waits until the active rocket is aimed, then taps.</summary>
