@@ -16,7 +16,7 @@ public class iTween : MonoBehaviour
 	float time;
 	float delay;
 	float elapsed;
-	bool started;
+	bool begun;
 	Vector3 startVector;
 	Vector3 endVector;
 
@@ -108,7 +108,7 @@ public class iTween : MonoBehaviour
 
 	void Step(float step)
 	{
-		if (!started)
+		if (!begun)
 			TakeStart();
 		elapsed += step;
 		float percent = time > 0f ? Mathf.Clamp01(elapsed / time) : 1f;
@@ -120,7 +120,7 @@ public class iTween : MonoBehaviour
 	// Start values are taken when the tween starts, after its delay.
 	void TakeStart()
 	{
-		started = true;
+		begun = true;
 		bool isLocal = args.ContainsKey("islocal") && (bool)args["islocal"];
 		if (kind == Kind.Scale)
 		{

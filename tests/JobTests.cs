@@ -57,7 +57,7 @@ public class JobTests
 		string log = Play.Output(() =>
 		{
 			Play.Run("tap");
-			Assert.True(Play.Until(() => Play.Logic.activeRocket != first && Play.Logic.activeRocket != null, 5f));
+			Assert.True(Play.Until(() => (object)Play.Logic.activeRocket != first && Play.Logic.activeRocket != null, 5f));
 		});
 		Assert.True(first.isCollided);
 		Assert.Equal(1, Play.Logic.rocketHits);

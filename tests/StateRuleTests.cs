@@ -197,13 +197,7 @@ public class StateRuleTests
 	[Fact]
 	public void DoubleRocketSendsTwoWaitingChildrenOppositeWaysFromItsPlace()
 	{
-		Play.Start();
-		ResourcePool.Destroy();
-		Engine.LoadScene(() =>
-		{
-			Scene.Build();
-			GameObject.Find("GameLogic").GetComponent<GameLogic>().rocketDebugLevel = 3;
-		});
+		Play.Start(setup: logic => logic.rocketDebugLevel = 3);
 		Assert.True(Play.Until(() =>
 		{
 			if (Logic.activeRocket is RocketMultiple && Play.Aimed())

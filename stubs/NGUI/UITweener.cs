@@ -38,7 +38,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	// Protected (not private) so the engine finds it on the subclasses.
 	protected void Update()
 	{
 		float step = duration > 0f ? Time.deltaTime / duration : 1f;

@@ -481,7 +481,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator routine;
-		internal string methodName;
 		internal bool done;
 		internal object wait;
 		internal int waitFrame;

@@ -227,8 +227,11 @@ namespace UnityEngine
 		/// <summary>Stops that very enumerator, when it runs on this script.</summary>
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => ReferenceEquals(c.routine, routine)); }
 
-		/// <summary>Stops only coroutines that were started by this method name.</summary>
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
+		/// <summary>
+		/// Stops only coroutines that were started by that method name; the scripts start theirs
+		/// from enumerators, so none is.
+		/// </summary>
+		public void StopCoroutine(string methodName) { }
 
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 	}

@@ -238,10 +238,9 @@ namespace UnityEngine
 			foreach (Renderer r in all.ToArray())
 			{
 				bool visible = cam != null && r.enabled && r.gameObject.activeInHierarchy && InView(cam, r.transform.position);
-				if (visible == r.isVisible)
-					continue;
+				if (r.isVisible && !visible)
+					Engine.Broadcast(r.gameObject, "OnBecameInvisible", null);
 				r.isVisible = visible;
-				Engine.Broadcast(r.gameObject, visible ? "OnBecameVisible" : "OnBecameInvisible", null);
 			}
 		}
 
