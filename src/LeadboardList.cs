@@ -42,11 +42,6 @@ public class LeadboardList : ScriptableObject
 	{
 		List<SocialLogicHighscoreItem> friends = new List<SocialLogicHighscoreItem>();
 
-		if(_list == null)
-		{
-			return friends;
-		}
-
 		foreach(SocialLogicHighscoreItem item in _list)
 		{
 			if(!item.isMe && item.score >= min && item.score <= max)
