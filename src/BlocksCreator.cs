@@ -151,11 +151,13 @@ public class BlocksCreator : MonoBehaviour {
         // create cluster items
         List<ClusterSpawnPoint> spawnPoints = new List<ClusterSpawnPoint> ( pBlock.GetComponentsInChildren<ClusterSpawnPoint>() );
 
-        // randomise them
-        spawnPoints.Sort ( delegate ( ClusterSpawnPoint x, ClusterSpawnPoint y) { 
-            // A random comparator shuffles the points, so which ones survive the trim varies.
-            return ( Random.value < 0.5 ) ? -1 : 1; 
-        } );
+        // randomise them, so which ones survive the trim varies
+        for ( int i = spawnPoints.Count - 1; i > 0; i-- ) {
+            int j = Random.Range ( 0, i + 1 );
+            ClusterSpawnPoint swap = spawnPoints[i];
+            spawnPoints[i] = spawnPoints[j];
+            spawnPoints[j] = swap;
+        }
 
         // remove clusters if > clusters available
         int clusterAvailable = logic.rocketLimit - logic.rocketHits;

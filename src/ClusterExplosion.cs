@@ -47,9 +47,7 @@ public class ClusterExplosion : MonoBehaviour
 			case 0: return 0.5f;	
 			case 1: return 0.75f;	
 			case 2: return 1f;	
-			// Size 3 scales the effect by 3.25 here, while the spawn point uses 1.25 for the same
-			// size.
-			case 3: return 3.25f;	
+			case 3: return 1.25f;	
 		}
 		
 		return 1f;

@@ -48,9 +48,9 @@ public class FriendBeatLogic : ScriptableObject
 				//friend has a new top score
 				PlayerPrefs.SetInt(item.id, item.score);
 				
-				// If the friend had been ahead, the flag is cleared so a later beat can be pushed
-				// again.
-				if(oldScore > score)
+				// If the friend got ahead of the score last seen, the flag is cleared so a later beat
+				// can be pushed again.
+				if(item.score > oldScore)
 				{
 					//reset he has been pushed
 					PlayerPrefs.SetInt(item.id + ":pushed", 0);

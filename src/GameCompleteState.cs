@@ -19,7 +19,7 @@ public class GameCompleteState : GameBaseState
 
         // A state is not a MonoBehaviour, so a component is added to the scene object to run the
         // coroutine.
-        MonoBehaviour mb = obj.AddComponent<MonoBehaviour>();
+        MonoBehaviour mb = obj.AddComponent<CompleteExplosion>();
         mb.StartCoroutine(explode());
         logic.ShowComplete();
 	}

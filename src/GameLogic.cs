@@ -135,7 +135,7 @@ public class GameLogic : AbstractStateMachineHolder
         string lang = string.Empty;
         if (selLang != "none")
         {
-            if (selLang != "Swedish" || selLang != "English")
+            if (selLang == "Swedish" || selLang == "English")
             {
                 lang = selLang;
             }

@@ -97,8 +97,7 @@ public class ScreenMaster : MonoBehaviour,IScreens
 			
 			gameObject.GetComponent<UIPanel>().alpha = 0f;
 		}
-		// Left true, unlike the other screens; HideNow sets it true in any case.
-		outTransition = true;
+		outTransition = false;
 		gameObject.SetActive(false);
 	}
 	public void Hide(){

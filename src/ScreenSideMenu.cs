@@ -113,10 +113,10 @@ public class ScreenSideMenu : MonoBehaviour
 		if(clickBlock)
 			return;
 
-		clickBlock = true;
 		if (SocialLogic.Instance.IsUserLoggedIn) {
 
 		} else {
+			clickBlock = true;
 			SoundEffectPlayer.Instance.PlayWithCooldown(0.03f, PrefabAudioManager.Instance.click, SoundEffectChannels.Game, 0.2f);
 			SocialLogic.Instance.LoadScore();
 		}

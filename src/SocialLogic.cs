@@ -112,7 +112,7 @@ public class SocialLogic : ScriptableObject
     {
         get
         {
-            return userFacebookId;
+            return PlayerPrefs.GetString( "SocialFacebookId", userFacebookId );
         }
     }
     
@@ -120,7 +120,7 @@ public class SocialLogic : ScriptableObject
     {
         get
         {
-            return username;
+            return PlayerPrefs.GetString( "SocialFacebookName", username );
         }
     }
 
@@ -157,10 +157,10 @@ public class SocialLogic : ScriptableObject
         this.action = 0;
         
 
-        // This returns with isRunning still true. Later LoadScore and PostAchievement calls then
-        // return early until Cancel or SocialComplete clears the flag.
+        // Already logged in: nothing to wait for, so the next request may run.
         if ( isLoggedIn )
         {
+            this.isRunning = false;
             return;
         }
 
@@ -186,7 +186,7 @@ public class SocialLogic : ScriptableObject
         }
         else 
         {
-            if ( this.HasPermissions(permissionsWrite) )
+            if ( this.HasPermissions(permissionsWrite, false) )
             {
                 this.PostScoreInternal( this.postScoreTmp );
             }
@@ -337,14 +337,14 @@ public class SocialLogic : ScriptableObject
             { "achievement", achievementURL } 
         };
 
-        // The result only goes to the log. isRunning is never cleared here, so later guarded calls
-        // stay blocked until another path resets it.
+        // The result only goes to the log.
         FB.API( "/me/achievements", HttpMethod.POST, this.AchievementCallback, formData );
     }
 
     void AchievementCallback( IGraphResult result )
     {
         Debug.Log("post achievement result: " + result );
+        this.isRunning = false;
         
         if ( result != null )
         {
@@ -579,9 +579,16 @@ public class SocialLogic : ScriptableObject
             {
                 { "score", score.ToString() } 
             };
-            // When the post is skipped, isRunning stays true and facebookPostUpdate is never
-            // raised.
             FB.API( "/me/scores", HttpMethod.POST, this.PostScoreInternalHandleResult, formData );
+        }
+        else
+        {
+            // The board already holds a higher score of the player's, so it counts as saved.
+            this.Cancel(string.Empty, true);
+            if ( facebookPostUpdate != null )
+            {
+                facebookPostUpdate(true);
+            }
         }
     }
 

@@ -46,13 +46,13 @@ public class LogicRuleTests
 	public void FriendWhoGotAheadAgainCanBePushedAgain()
 	{
 		LoggedInWithScore(5);
-		PlayerPrefs.SetInt("100000000000002", 30);
+		PlayerPrefs.SetInt("100000000000002", 5);
 		PlayerPrefs.SetInt("100000000000002:pushed", 1);
-		string ahead = Play.Output(() => FriendBeatLogic.Instance.UpdateMyPosition(13));
-		string beaten = Play.Output(() => FriendBeatLogic.Instance.UpdateMyPosition(14));
-		Assert.Equal(0, Count(ahead, "push to friend"));
+		string beaten = Play.Output(() => FriendBeatLogic.Instance.UpdateMyPosition(12));
+		string again = Play.Output(() => FriendBeatLogic.Instance.UpdateMyPosition(13));
 		Assert.Equal(1, Count(beaten, "push to friend"));
-		Assert.Contains("\"score\":14", beaten);
+		Assert.Contains("\"score\":12", beaten);
+		Assert.Equal(0, Count(again, "push to friend"));
 		Assert.Equal(12, PlayerPrefs.GetInt("100000000000002"));
 	}
 
@@ -149,7 +149,32 @@ public class LogicRuleTests
 			Play.Run("wait 1");
 		});
 		Assert.Equal(1, Count(log, sent));
+		Assert.DoesNotContain(T("social_error_permission"), log);
 		Assert.True(SocialLogic.Instance.IsUserLoggedIn);
+	}
+
+	[Theory]
+	[InlineData("login")]
+	[InlineData("achievement")]
+	[InlineData("lower score")]
+	public void FinishedRequestLetsTheNextOneRun(string request)
+	{
+		LoggedInWithScore(30);
+		bool? posted = null;
+		SocialLogic.facebookPostUpdate += ok => posted = ok;
+		if (request == "login")
+			SocialLogic.Instance.Login();
+		else if (request == "achievement")
+			SocialLogic.Instance.PostAchievement(1);
+		else
+			SocialLogic.Instance.PostScore(20);
+		Play.Run("wait 0.5");
+		bool loaded = false;
+		SocialLogic.scoreListUpdate += list => loaded = true;
+		SocialLogic.Instance.LoadScore();
+		Play.Run("wait 0.5");
+		Assert.True(loaded);
+		Assert.Equal(request == "lower score" ? true : (bool?)null, posted);
 	}
 
 	[Theory]

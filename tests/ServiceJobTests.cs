@@ -54,6 +54,8 @@ public class ServiceJobTests
 		Assert.NotEmpty(PlayerPrefs.GetString("SocialFacebookId"));
 		Assert.NotEmpty(LeadboardList.Instance.GetFriends(0, 99));
 		Assert.True(menu.txtFacebookPost.gameObject.activeSelf && !menu.txtFacebookConnect.gameObject.activeSelf);
+		string unlock = Play.Output(() => Play.Run("click ScreenSideMenu.ClickFacebook", "click ScreenSideMenu.ClickUnlock", "wait 0.5"));
+		Assert.Contains(T("purchase_error_nopayments"), unlock);
 	}
 
 	[Fact]
@@ -75,6 +77,8 @@ public class ServiceJobTests
 	{
 		Play.Start();
 		PlayerPrefs.SetInt("SCORE_CURRENT", 12);
+		PlayerPrefs.SetString("SocialFacebookId", "100000000000001");
+		PlayerPrefs.SetString("SocialFacebookName", "Local Player");
 		Play.AtHome();
 		Play.Run("click ScreenSideMenu.ClickFacebook");
 		Assert.True(Play.Until(() => SocialLogic.Instance.HasLoadedScore, 2f));
@@ -89,6 +93,8 @@ public class ServiceJobTests
 			Assert.True(Play.Until(() => Play.Logic.rocketHits == 14, 3f));
 		});
 		Assert.Single(Regex.Matches(output, "push to friend"));
+		Assert.Contains("\"id\":\"100000000000001\"", output);
+		Assert.Contains("\"user\":\"Local Player\"", output);
 	}
 
 	[Fact]

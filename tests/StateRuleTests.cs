@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -154,6 +155,24 @@ public class StateRuleTests
 		Play.StartLevel();
 		Assert.Equal(4, Logic.blockActive.GetComponentsInChildren<ClusterSpawnPoint>().Length);
 		Assert.Equal(2, Logic.clusterList.Count);
+	}
+
+	[Fact]
+	public void SpawnPointsOfABlockOfAnySizeAreShuffled()
+	{
+		Home();
+		LevelBlock block = Block("Block 1");
+		for (int i = 0; i < 13; i++)
+			new GameObject("Spawn extra " + i).AddComponent<ClusterSpawnPoint>().transform.parent = block.transform;
+		Logic.rocketHits = Logic.rocketLimit;
+		block.gameObject.SetActive(true);
+		BlocksCreator creator = Play.Find<BlocksCreator>();
+		for (int run = 0; run < 300; run++)
+		{
+			IEnumerator spawn = creator.SpawnClusters(block);
+			while (spawn.MoveNext()) { }
+		}
+		Assert.Empty(Logic.clusterList);
 	}
 
 	[Theory]

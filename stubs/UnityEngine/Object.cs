@@ -110,6 +110,12 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			// As the engine does, the abstract classes and the base MonoBehaviour itself can't be added.
+			if (type.IsAbstract || type == typeof(MonoBehaviour))
+			{
+				Debug.LogError("AddComponent: the class " + type.Name + " can't be added to " + name);
+				return null;
+			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
