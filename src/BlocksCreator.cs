@@ -132,7 +132,7 @@ public class BlocksCreator : MonoBehaviour {
                     // Every pair ignores each other's collisions, and each pair is visited twice.
                     // Every rocket needs a BoxCollider2D, and only rockets already in the list are
                     // covered.
-                    Physics2D.IgnoreCollision ( rb.gameObject1.GetComponent<BoxCollider2D>(), rs.gameObject1.GetComponent<BoxCollider2D>() );
+                    Physics2D.IgnoreCollision ( rb.gameObject.GetComponent<BoxCollider2D>(), rs.gameObject.GetComponent<BoxCollider2D>() );
                 }
             } // end for
         } // end for

@@ -492,7 +492,7 @@ public class GameLogic : AbstractStateMachineHolder
             && this.activeRocket != null
             && !this.activeRocket.isReleased
             && this.activeRocket.isInteractionEnabled
-            && this.activeRocket.gameObject1.GetComponent<Renderer>().isVisible
+            && this.activeRocket.gameObject.GetComponent<Renderer>().isVisible
             )
         {
             this.activeRocket.Release();

@@ -10,7 +10,7 @@ public interface IRocket
 	bool isFocused { get; set; }
 	bool isInteractionEnabled { get; set; }
 	bool isReleased { get; }
-	GameObject gameObject1 { get; }
+	GameObject gameObject { get; }
 
 	void Release();
 

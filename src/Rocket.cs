@@ -90,14 +90,6 @@ public class Rocket : MonoBehaviour, IRocket
 	#region -----------------------------------------------------
 	// Unity events
 
-	public GameObject gameObject1
-	{
-		get
-		{
-			return this.gameObject;
-		}
-	}
-
 	void Awake()
 	{
 		sprites = GetComponentsInChildren<UISprite>();
