@@ -63,7 +63,7 @@ public class BlocksCreator : MonoBehaviour {
         Vector3 spawnPosition = pBlock.path[0] + pBlock.transform.up * 2f;
         // Speed scales with path length. For example, distance 10, default 0.5 and offset 1.2 give
         // 6.
-        float rocketSpeed     = pBlock.Distance * ( float ) logic.rocketMoveSpeedDefault * pBlock.speedOffset;
+        float rocketSpeed     = pBlock.Distance * logic.rocketMoveSpeedDefault * pBlock.speedOffset;
         float rocketSize      = 1f;
 
         // get spawn points
@@ -73,7 +73,7 @@ public class BlocksCreator : MonoBehaviour {
         for ( int i = 0; i < spawnPoints.Count; i++ ) {
             // Staggers launches by spawn order. With rocketDelay 0.3, index 2 starts at 0.6.
             // Children share their parent's delay.
-            float     delay = (( float ) i) * ( float ) logic.rocketDelay;
+            float     delay = i * logic.rocketDelay;
             ClusterSpawnPoint.ClusterType cType = spawnPoints[i].type;
             GameObject instantiatedItem;
             IRocket rocket;
@@ -94,7 +94,7 @@ public class BlocksCreator : MonoBehaviour {
                     GameObject childItem = ResourcePool.Fetch ( "Rocket", spawnPosition, Quaternion.identity, pBlock.transform );
                     // Children boot with the last flag true and the parent with false. Each takes
                     // its own depth.
-                    IRocket rocketC  = ( Rocket ) childItem.GetComponent<Rocket>();
+                    IRocket rocketC  = childItem.GetComponent<Rocket>();
 
                     // boot child
                     rocketC.Boot ( pBlock.path, cType, delay, rocketSpeed, logic.rocketReleaseSpeedRelease, pBlock.rotationSpeed, logic.rocketReleaseSpeedMultiplier, rocketSize, depthCounter++, true );
@@ -107,7 +107,7 @@ public class BlocksCreator : MonoBehaviour {
             else {
                 // create rocket
                 instantiatedItem = ResourcePool.Fetch ( "Rocket", spawnPosition, Quaternion.identity, pBlock.transform );
-                rocket   = ( Rocket ) instantiatedItem.GetComponent<Rocket>();
+                rocket   = instantiatedItem.GetComponent<Rocket>();
 
             }
 
@@ -171,7 +171,7 @@ public class BlocksCreator : MonoBehaviour {
             spawnPoints[i].Refresh ( false );
             // Delay builds up before use, so the first cluster already waits one step. With
             // clusterDelay 0.1 the delays are 0.1, 0.2, 0.3, and a double point takes two steps.
-            clusterDelay += ( float ) logic.clusterDelay;
+            clusterDelay += logic.clusterDelay;
             int clusterSize = spawnPoints[i].clusterSize;
             ClusterSpawnPoint.ClusterType clusterType = spawnPoints[i].type;
             Vector3 clusterPosition = spawnPoints[i].clusterPosition;
@@ -188,7 +188,7 @@ public class BlocksCreator : MonoBehaviour {
 
             // The integer upper bound is exclusive, so angles run from 0 to 358.
             int rot = Random.Range ( 0, 359 );
-            go.transform.Rotate ( Vector3.forward, ( float ) rot );
+            go.transform.Rotate ( Vector3.forward, rot );
 
             Cluster cluster = go.GetComponent<Cluster>();
             cluster.Boot ( clusterDelay, clusterType, clusterSize, depthCounter++ );
@@ -197,7 +197,7 @@ public class BlocksCreator : MonoBehaviour {
             // add double item
             if ( clusterType == ClusterSpawnPoint.ClusterType.DoubleNormal || clusterType == ClusterSpawnPoint.ClusterType.DoubleRotate || clusterType == ClusterSpawnPoint.ClusterType.TrippleNormal || clusterType == ClusterSpawnPoint.ClusterType.TrippleRotate ) {
                 // update next cluster offset 
-                clusterDelay += ( float ) logic.clusterDelay;
+                clusterDelay += logic.clusterDelay;
 
                 // get position from item
                 clusterPosition = spawnPoints[i].clusterPosition1;
@@ -212,7 +212,7 @@ public class BlocksCreator : MonoBehaviour {
             // add tipple item
             if ( clusterType == ClusterSpawnPoint.ClusterType.TrippleNormal || clusterType == ClusterSpawnPoint.ClusterType.TrippleRotate ) {
                 // update next cluster offset 
-                clusterDelay += ( float ) logic.clusterDelay;
+                clusterDelay += logic.clusterDelay;
 
                 // get position from item
                 clusterPosition = spawnPoints[i].clusterPosition2;
