@@ -44,8 +44,7 @@ public class BackgroundPlate : MonoBehaviour {
             timer.Update();
             // Hide always runs alpha from 1 to 0, whatever the current alpha, so hiding mid-fade
             // jumps to opaque first.
-            float ang = ( direction > 0 ) ? timer.progress : 1f - timer.progress;
-            sprite.alpha = ang;
+            sprite.alpha = ( direction > 0 ) ? timer.progress : 1f - timer.progress;
             if ( timer.isComplete ) {
                 // Snaps to the exact end value, then drops the timer so Update does nothing.
                 sprite.alpha = ( direction >= 0 ) ? 1f : 0f;

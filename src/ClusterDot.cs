@@ -89,7 +89,7 @@ public class ClusterDot : MonoBehaviour
 	public void Show()
 	{
 		// A random start phase keeps the dots in one cluster from pulsing in step.
-		flag = UnityEngine.Random.Range(0, 2) > 0 ? true : false;
+		flag = UnityEngine.Random.Range(0, 2) > 0;
 		
 		// show
 		float

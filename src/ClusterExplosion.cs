@@ -64,12 +64,10 @@ public class ClusterExplosion : MonoBehaviour
 			ParticleSystem m = _particles[i];
 			
 			// size
-			float f = _sizes[i] * clusterSize;
-			m.startSize = f;
+			m.startSize = _sizes[i] * clusterSize;
 			
 			// speed
-			float f2 = _speeds[i] * clusterSize;
-			m.startSpeed = f2;
+			m.startSpeed = _speeds[i] * clusterSize;
 		}
 		
 		particle.Play(true);

@@ -13,8 +13,7 @@ public class GameLevelEndState : GameBaseState
 		base.Enter();
 
 		logic.blockActive.Hide();
-		ScreenHUD screenHUD = logic.screenHUD;
-		screenHUD.BlockClick(true);
+		logic.screenHUD.BlockClick(true);
 	}
 
 	public override void Update()

@@ -104,8 +104,7 @@ public class LevelBlock : MonoBehaviour
 		// Requires a GameObject name of the form "<word> <integer>"; any other name throws on the
 		// index or on int.Parse.
 		string[] arrayName = this.gameObject.name.Split(' ');
-		int arrNam = int.Parse(arrayName[1]);
-		return arrNam;
+		return int.Parse(arrayName[1]);
 	}
 
 	public float rotationSpeed

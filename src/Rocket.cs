@@ -297,20 +297,17 @@ public class Rocket : MonoBehaviour, IRocket
 				clusterPos.z = 0f;
 
 
-				int rand = 1;
-				GameObject g = ResourcePool.Fetch("Cluster Explosion " + rand, clusterPos, Quaternion.identity);
+				GameObject g = ResourcePool.Fetch("Cluster Explosion 1", clusterPos, Quaternion.identity);
 				g.GetComponent<ClusterExplosion>().Run(clusterSize);
 
 
 				Vector3 offset = clusterPos + Random.insideUnitSphere * 0.12f;
-				rand = 2;
-				g = ResourcePool.Fetch("Cluster Explosion " + rand, offset, Quaternion.identity);
+				g = ResourcePool.Fetch("Cluster Explosion 2", offset, Quaternion.identity);
 				g.GetComponent<ClusterExplosion>().Run(clusterSize);
 
 
 				Vector3 offset2 = clusterPos + Random.insideUnitSphere * 0.12f;
-				rand = 3;
-				g = ResourcePool.Fetch("Cluster Explosion " + rand, offset2, Quaternion.identity);
+				g = ResourcePool.Fetch("Cluster Explosion 3", offset2, Quaternion.identity);
 				g.GetComponent<ClusterExplosion>().Run(clusterSize);
 			}
 			else

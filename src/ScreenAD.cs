@@ -240,9 +240,7 @@ public class ScreenAD : MonoBehaviour, IScreens  {
 		GameAnalytics.NewBusinessEvent("USD", 1, "ad", "pebble", "ad");
 		GameAnalytics.NewResourceEvent( GAResourceFlowType.Source, "USD", 1, "ad", "pebble");
 		
-		string link = string.Empty;
-		
-		link = "market://details?id=se.midavik.pebbleuniversefree";
+		string link = "market://details?id=se.midavik.pebbleuniversefree";
 		
 		Debug.Log("Surf to ad link " + link );  
 		Application.OpenURL( link );             
@@ -253,9 +251,7 @@ public class ScreenAD : MonoBehaviour, IScreens  {
 		GameAnalytics.NewBusinessEvent("USD", 1, "ad", "firstletter", "ad");
 		GameAnalytics.NewResourceEvent( GAResourceFlowType.Source, "USD", 1, "ad", "firstletter");
 		
-		string link = string.Empty;
-	
-		link = "https://geo.itunes.apple.com/se/app/firstletter/id976925633?mt=8";
+		string link = "https://geo.itunes.apple.com/se/app/firstletter/id976925633?mt=8";
 		
 		Debug.Log("Surf to ad link " + link );  
 		Application.OpenURL( link );   

@@ -158,7 +158,6 @@ public class ScreenSideMenu : MonoBehaviour
 		var message = I2.Loc.LocalizationManager.GetTermTranslation("reset_body");
 		var ok = I2.Loc.LocalizationManager.GetTermTranslation("reset_btn_ok");
 		var cancel = I2.Loc.LocalizationManager.GetTermTranslation("reset_btn_cancel");
-		var buttons = new string[] { ok, cancel };
 
 		Prime31.EtceteraAndroidManager.alertButtonClickedEvent += ClearProgress;
 		Prime31.EtceteraAndroid.showAlert(title, message, ok, cancel);
@@ -190,16 +189,14 @@ public class ScreenSideMenu : MonoBehaviour
 		SoundEffectPlayer.Instance.PlayWithCooldown(0.03f, PrefabAudioManager.Instance.click, SoundEffectChannels.Game, 0.2f);
 		GameAnalytics.NewDesignEvent("Language:EN");
 		
-		string setLanguage = "English";
-		UpdateLanguage(setLanguage);
+		UpdateLanguage("English");
 	}
 	
 	public void ClickLanguageSE() {
 		SoundEffectPlayer.Instance.PlayWithCooldown(0.03f, PrefabAudioManager.Instance.click, SoundEffectChannels.Game, 0.2f);
 		GameAnalytics.NewDesignEvent("Language:SE");
 		
-		string setLanguage = "Swedish";
-		UpdateLanguage(setLanguage);
+		UpdateLanguage("Swedish");
 	}
 
 	/// <summary>

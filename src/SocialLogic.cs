@@ -276,13 +276,11 @@ public class SocialLogic : ScriptableObject
                             }
                         }
 
-                        // Example: a score of 1000 or more is flagged as master. score is passed
-                        // twice, so scoreRaw always equals score.
-                        bool isMaster = score >= 1000 ? true : false;
-                        bool isMe = facebookid == id ? true : false;
-                        int scoreRaw = score;
-                        SocialLogicHighscoreItem item;
-                        item = new SocialLogicHighscoreItem( name, id, scoreRaw, score, isMe, isMaster );          
+                        // A score of 1000 or more is flagged as master. score is passed twice, so
+                        // scoreRaw always equals score.
+                        bool isMaster = score >= 1000;
+                        bool isMe = facebookid == id;
+                        SocialLogicHighscoreItem item = new SocialLogicHighscoreItem( name, id, score, score, isMe, isMaster );          
                         Debug.Log( item );             
                         list.Add( item );
                     }
