@@ -78,10 +78,10 @@ public class Cluster : MonoBehaviour
 		int rand = UnityEngine.Random.Range(1, this.transform.childCount+1);
 		foreach (Transform child in children)
 		{
-			string find = child.name;
-			int num = int.Parse(find.Substring(find.LastIndexOf(" ")));
+			string childName = child.name;
+			int variant = int.Parse(childName.Substring(childName.LastIndexOf(" ")));
 			
-			if (num == rand)
+			if (variant == rand)
 			{
 				child.gameObject.SetActive(true);
 				

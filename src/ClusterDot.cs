@@ -28,7 +28,7 @@ public class ClusterDot : MonoBehaviour
 	{
 	}
 	
-	bool flag = false;
+	bool isGrowing = false;
 	
 	/// <summary>
 	/// Flips between shrinking to 0.9–0.95 and growing to 1.05–1.1, and chains itself through
@@ -37,14 +37,14 @@ public class ClusterDot : MonoBehaviour
 	public void UpdateScale()
 	{
 		float s;
-		if (flag)
+		if (isGrowing)
 		{
-			flag = false;
+			isGrowing = false;
 			s = UnityEngine.Random.Range(0.9f, 0.95f);
 		}
 		else
 		{
-			flag = true;
+			isGrowing = true;
 			s = UnityEngine.Random.Range(1.05f, 1.1f);
 		}
 		
@@ -89,7 +89,7 @@ public class ClusterDot : MonoBehaviour
 	public void Show()
 	{
 		// A random start phase keeps the dots in one cluster from pulsing in step.
-		flag = UnityEngine.Random.Range(0, 2) > 0;
+		isGrowing = UnityEngine.Random.Range(0, 2) > 0;
 		
 		// show
 		float

@@ -49,77 +49,77 @@ public class ClusterSpawnPoint : MonoBehaviour
 		
 		// Points 0.01 of path progress ahead and behind give the directions used by the Normal
 		// layouts.
-		Vector3 pozz = iTween.PointOnPath(this.path, _progressCache);
-		Vector3 pozn = iTween.PointOnPath(this.path, _progressCache + 0.01f);
-		Vector3 pozp = iTween.PointOnPath(this.path, _progressCache - 0.01f);
+		Vector3 point = iTween.PointOnPath(this.path, _progressCache);
+		Vector3 pointNext = iTween.PointOnPath(this.path, _progressCache + 0.01f);
+		Vector3 pointPrevious = iTween.PointOnPath(this.path, _progressCache - 0.01f);
 		
 		_clusterPosition = _clusterPosition1 = _clusterPosition2 = Vector3.zero;
 		
-		this.transform.position = pozz;
+		this.transform.position = point;
 		
 		
 		if (this.type == ClusterType.Normal)
 		{
-			this.transform.LookAt(pozn);
+			this.transform.LookAt(pointNext);
 			// A lerp with t equal to 1 returns the far point, so the cluster sits _distanceCache
 			// units along forward.
-			_clusterPosition = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 		}
 		else if (this.type == ClusterType.Rotate)
 		{
 			// Rotating types turn with progress: with rotationSpeed 720, progress 0.25 gives an
 			// angle of -180 degrees.
 			this.transform.eulerAngles = new Vector3(-block.rotationSpeed * _progressCache, 270f, 0f);
-			_clusterPosition = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 		}
 		else if (this.type == ClusterType.DoubleNormal)
 		{
-			this.transform.LookAt(pozn);
-			_clusterPosition = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			this.transform.LookAt(pointNext);
+			_clusterPosition = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 			
 			_distanceCache = UnityEngine.Random.Range(distanceFrom, distanceTo);
 			// The second cluster points back along the path, opposite the first.
-			this.transform.LookAt(pozp);
-			_clusterPosition1 = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			this.transform.LookAt(pointPrevious);
+			_clusterPosition1 = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 		}
 		else if (this.type == ClusterType.DoubleRotate)
 		{
 			this.transform.eulerAngles = new Vector3(-block.rotationSpeed * _progressCache, 270f, 0f);
-			_clusterPosition = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 			
 			_distanceCache = UnityEngine.Random.Range(distanceFrom, distanceTo);
 			this.transform.eulerAngles = new Vector3(-block.rotationSpeed * _progressCache + 180, 270f, 0f);
-			_clusterPosition1 = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition1 = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 		}
 		else if (this.type == ClusterType.TrippleNormal)
 		{
-			this.transform.LookAt(pozn);
-			_clusterPosition = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			this.transform.LookAt(pointNext);
+			_clusterPosition = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 
 			_distanceCache = UnityEngine.Random.Range(distanceFrom, distanceTo);
 			// Each extra cluster starts again from the forward direction and then turns 120 or 240
 			// degrees about local right.
-			this.transform.LookAt(pozn);
+			this.transform.LookAt(pointNext);
 			this.transform.Rotate(Vector3.right, 120);
-			_clusterPosition1 = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition1 = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 
 			_distanceCache = UnityEngine.Random.Range(distanceFrom, distanceTo);
-			this.transform.LookAt(pozn);
+			this.transform.LookAt(pointNext);
 			this.transform.Rotate(Vector3.right, 240);
-			_clusterPosition2 = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition2 = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 		}
 		else if (this.type == ClusterType.TrippleRotate)
 		{
 			this.transform.eulerAngles = new Vector3(-block.rotationSpeed * _progressCache, 270f, 0f);
-			_clusterPosition = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 			
 			_distanceCache = UnityEngine.Random.Range(distanceFrom, distanceTo);
 			this.transform.eulerAngles = new Vector3(-block.rotationSpeed * _progressCache + 120, 270f, 0f);
-			_clusterPosition1 = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition1 = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 			
 			_distanceCache = UnityEngine.Random.Range(distanceFrom, distanceTo);
 			this.transform.eulerAngles = new Vector3(-block.rotationSpeed * _progressCache + 240, 270f, 0f);
-			_clusterPosition2 = Vector3.Lerp(pozz, pozz + this.transform.forward * _distanceCache, 1);
+			_clusterPosition2 = Vector3.Lerp(point, point + this.transform.forward * _distanceCache, 1);
 		}
 		
 		pixelMove(ref _clusterPosition);

@@ -66,8 +66,8 @@ public class GameLevelBeginState : GameBaseState
 
         if (isCreatedFinishCompleted) {
             isCreatedFinishCompleted = false;
-			BlocksCreator bdl = Object.FindObjectOfType(typeof(BlocksCreator)) as BlocksCreator;
-			bdl.Create();
+			BlocksCreator creator = Object.FindObjectOfType(typeof(BlocksCreator)) as BlocksCreator;
+			creator.Create();
         }
 	}
 

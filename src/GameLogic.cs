@@ -99,10 +99,10 @@ public class GameLogic : AbstractStateMachineHolder
 
         blockList = this.GetComponentsInChildren<LevelBlock>();
 
-        foreach (LevelBlock cluster in blockList)
+        foreach (LevelBlock block in blockList)
         {
-            cluster.CalculateDistance();
-            cluster.Disable();
+            block.CalculateDistance();
+            block.Disable();
         }
     }
 

@@ -317,8 +317,8 @@ public class Rocket : MonoBehaviour, IRocket
 				
 				// Random.Range with ints excludes the upper bound, so this yields 1 to 3.
 				int rand = Random.Range(1, 4);
-				GameObject gg = ResourcePool.Fetch("Cluster Explosion " + rand, clusterPos, Quaternion.identity);
-				gg.GetComponent<ClusterExplosion>().Run(clusterSize);
+				GameObject g = ResourcePool.Fetch("Cluster Explosion " + rand, clusterPos, Quaternion.identity);
+				g.GetComponent<ClusterExplosion>().Run(clusterSize);
 			}
 
 			if(OnSuccess != null)

@@ -31,9 +31,9 @@ public class RocketTrail : MonoBehaviour
 	{
 	}
 
-	public void Boot(Rocket rLook)
+	public void Boot(Rocket rocket)
 	{
-		rFollow = rLook;
+		rFollow = rocket;
 		isActive = true;
 		isComplete = false;
 		transform.localScale = Vector3.one;
