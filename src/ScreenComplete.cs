@@ -57,8 +57,8 @@ public class ScreenComplete : MonoBehaviour,IScreens
 		
 		GameAnalytics.NewDesignEvent("View:Complete");
 		
-		// The mode is read before line 105 overwrites it, so the first completion sets SCORE_TOP
-		// and later ones set SCORE_TOP_MASTER.
+		// The mode is read before the end of ShowNow overwrites it, so the first completion sets
+		// SCORE_TOP and later ones set SCORE_TOP_MASTER.
 		if(PlayerPrefs.GetInt("MASTERMODE",0) == 0){
 			
 			PlayerPrefs.SetInt("SCORE_TOP",99);

@@ -265,12 +265,12 @@ public class ScreenScore : MonoBehaviour, IScreens
 				r.gameObject.SetActive(true);
 				r.alpha = 0;
 				// Ranks up to the current section are reported as achievements and shown fully;
-				// higher ones stay at 0.25 alpha. Fades are staggered 0.1 s per rocket.
+				// higher ones stay at inactiveAlpha. Fades are staggered 0.1 s per rocket.
 				if(index <= section){
 					AchievementLogic.Instance.reportAchievement(index, "master_"+index);
 					r.FadeIn(0.4f,0.1f*index);
 				}else{
-					r.FadeTo(0.25f,0.4f,0.1f*index);
+					r.FadeTo(inactiveAlpha,0.4f,0.1f*index);
 				}
 				index++;
 			}

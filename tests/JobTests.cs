@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 12 of shared/JOBS.md, each started the way the host starts it.</summary>
+/// <summary>The game from its start to the master screen, each part started the way the host starts it.</summary>
 public class JobTests
 {
 	static ScreenHome Home { get { return Play.Find<ScreenHome>(); } }

@@ -1,5 +1,5 @@
-// Jobs 13 to 23 of shared/JOBS.md: purchases, Facebook, achievements, friends, the side menu's
-// buttons, the debug helpers and the push message, each started as the host starts it.
+// Purchases, Facebook, achievements, friends, the side menu's buttons, the debug helpers and the
+// push message, each started as the host starts it.
 using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
