@@ -165,7 +165,7 @@ public class BlocksCreator : MonoBehaviour {
         spawnPoints = spawnPoints.GetRange ( 0, ( clusterAvailable < spawnPoints.Count ) ? clusterAvailable : spawnPoints.Count );
 
         // order by progress
-        spawnPoints.Sort ( SortByProgress );
+        spawnPoints.Sort ( CompareProgress );
 
         for ( int i = 0; i < spawnPoints.Count; i++ ) {
             spawnPoints[i].Refresh ( false );
@@ -234,7 +234,7 @@ public class BlocksCreator : MonoBehaviour {
     /**
      * Compare spawn points by progress
      */
-    private int SortByProgress ( ClusterSpawnPoint pItem1, ClusterSpawnPoint pItem2 ) {
+    private int CompareProgress ( ClusterSpawnPoint pItem1, ClusterSpawnPoint pItem2 ) {
         return pItem1.progressFrom.CompareTo ( pItem2.progressFrom );
     }
 }
